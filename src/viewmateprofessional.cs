@@ -1,0 +1,148 @@
+#pragma warning disable 1591
+#pragma warning disable 0419
+#pragma warning disable 1574
+#pragma warning disable 1587
+using ViewMateProfessional;
+using System;
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+using System.Reflection;
+using System.Diagnostics.CodeAnalysis;
+using System.Threading;
+using Microsoft.Win32;
+using System.Collections;
+
+namespace ViewMateProfessional
+{
+	[System.Runtime.InteropServices.ClassInterface(ClassInterfaceType.None), System.Runtime.InteropServices.TypeLibType(System.Runtime.InteropServices.TypeLibTypeFlags.FHidden)]
+	public sealed partial class IEvents_SinkHelper : IEvents
+	{
+		/// <summary>
+		/// Each subscriber gets its own sink, so one callback forwards to one delegate; a sink
+		/// whose delegate is null ignores the notification.
+		/// </summary>
+		public void OnDone(int a)
+		{
+			if (m_OnDoneDelegate != null)
+			{
+				m_OnDoneDelegate.Invoke(a);
+				return;
+			}
+		}
+		internal IEvents_SinkHelper()
+		{
+			m_dwCookie = 0;
+			m_OnDoneDelegate = null;
+		}
+	}
+	internal sealed partial class IEvents_EventProvider : IDisposable
+	{
+		/// <summary>
+		/// Called lazily on first subscription and again after the last unsubscribe has released
+		/// the connection point, which restarts the sink list.
+		/// </summary>
+		private void Init()
+		{
+			System.Runtime.InteropServices.ComTypes.IConnectionPoint connectionPoint = null;
+			// Identifies the outgoing event interface whose connection point is looked up on the
+			// source.
+			Guid interface_id = new Guid(new byte[16] { 150, 227, 230, 126, 128, 136, 101, 69, 132, 53, 127, 37, 114, 52, 198, 166 });
+			((System.Runtime.InteropServices.ComTypes.IConnectionPointContainer)m_wkConnectionPointContainer.Target).FindConnectionPoint(ref interface_id, out connectionPoint);
+			m_ConnectionPoint = connectionPoint;
+			m_aEventSinkHelpers = new ArrayList();
+		}
+		public void add_OnDone(IEvents_OnDoneEventHandler a)
+		{
+			IEvents_SinkHelper sinkHelper = null;
+			int cookie = default(int);
+			bool lockTaken = default(bool);
+			try
+			{
+				Monitor.Enter(this, ref lockTaken);
+				if (m_ConnectionPoint == null)
+				{
+					Init();
+				}
+				sinkHelper = new IEvents_SinkHelper();
+				cookie = 0;
+				// Advise comes before the sink is listed, so a failing Advise leaves nothing
+				// recorded; the cookie is kept because Unadvise needs it.
+				m_ConnectionPoint.Advise(sinkHelper, out cookie);
+				sinkHelper.m_dwCookie = cookie;
+				sinkHelper.m_OnDoneDelegate = a;
+				m_aEventSinkHelpers.Add(sinkHelper);
+			}
+			finally
+			{
+				if (lockTaken)
+				{
+					Monitor.Exit(this);
+				}
+			}
+		}
+		public void remove_OnDone(IEvents_OnDoneEventHandler a)
+		{
+			int count = default(int);
+			int index = default(int);
+			IEvents_SinkHelper sinkHelper = null;
+			bool lockTaken = default(bool);
+			try
+			{
+				Monitor.Enter(this, ref lockTaken);
+				if (m_aEventSinkHelpers != null)
+				{
+					count = m_aEventSinkHelpers.Count;
+					index = 0;
+					if (0 >= count)
+					{
+						return;
+					}
+					while (true)
+					{
+						sinkHelper = (IEvents_SinkHelper)m_aEventSinkHelpers[index];
+						// Only the first sink whose delegate equals the handler is removed, so a
+						// handler added twice needs two removals.
+						if (sinkHelper.m_OnDoneDelegate != null && ((Delegate)sinkHelper.m_OnDoneDelegate).Equals(a))
+						{
+							break;
+						}
+						index++;
+						if (index >= count)
+						{
+							return;
+						}
+					}
+					m_aEventSinkHelpers.RemoveAt(index);
+					m_ConnectionPoint.Unadvise(sinkHelper.m_dwCookie);
+					// Count was taken before RemoveAt, so a value of 1 means the list is now empty
+					// and the connection is dropped.
+					if (count <= 1)
+					{
+						Marshal.ReleaseComObject(m_ConnectionPoint);
+						m_ConnectionPoint = null;
+						m_aEventSinkHelpers = null;
+					}
+				}
+			}
+			finally
+			{
+				if (lockTaken)
+				{
+					Monitor.Exit(this);
+				}
+			}
+		}
+		public IEvents_EventProvider(object RCWEventSource)
+			: base()
+		{
+			// The source is held weakly so this provider does not keep it alive.
+			m_wkConnectionPointContainer = new WeakReference((System.Runtime.InteropServices.ComTypes.IConnectionPointContainer)RCWEventSource, false);
+		}
+		public void Dispose()
+		{
+			GetType().GetMethod("Finalize", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(this, null);
+			GC.SuppressFinalize(this);
+		}
+	}
+}
+#pragma warning restore 1591
