@@ -21,4 +21,9 @@ namespace ViewMateProfessional
         [DispId(1)]
         void OnDone(int ProcessID);
     }
+
+    /// <summary>
+    /// A handler of the viewer's OnDone event.
+    /// </summary>
+    public delegate void IEvents_OnDoneEventHandler(int ProcessID);
 }

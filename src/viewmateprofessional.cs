@@ -17,6 +17,8 @@ namespace ViewMateProfessional
 	[System.Runtime.InteropServices.ClassInterface(ClassInterfaceType.None), System.Runtime.InteropServices.TypeLibType(System.Runtime.InteropServices.TypeLibTypeFlags.FHidden)]
 	public sealed partial class IEvents_SinkHelper : IEvents
 	{
+		public int m_dwCookie;
+		public IEvents_OnDoneEventHandler m_OnDoneDelegate;
 		/// <summary>
 		/// Each subscriber gets its own sink, so one callback forwards to one delegate; a sink
 		/// whose delegate is null ignores the notification.
@@ -37,6 +39,9 @@ namespace ViewMateProfessional
 	}
 	internal sealed partial class IEvents_EventProvider : IDisposable
 	{
+		private WeakReference m_wkConnectionPointContainer;
+		private System.Runtime.InteropServices.ComTypes.IConnectionPoint m_ConnectionPoint;
+		private ArrayList m_aEventSinkHelpers;
 		/// <summary>
 		/// Called lazily on first subscription and again after the last unsubscribe has released
 		/// the connection point, which restarts the sink list.
