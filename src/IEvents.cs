@@ -26,4 +26,14 @@ namespace ViewMateProfessional
     /// A handler of the viewer's OnDone event.
     /// </summary>
     public delegate void IEvents_OnDoneEventHandler(int ProcessID);
+
+    /// <summary>
+    /// The event interface a program subscribes through; the runtime creates the provider
+    /// named here on the viewer's event source.
+    /// </summary>
+    [ComEventInterface(typeof(IEvents), typeof(IEvents_EventProvider))]
+    public interface IEvents_Event
+    {
+        event IEvents_OnDoneEventHandler OnDone;
+    }
 }

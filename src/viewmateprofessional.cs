@@ -37,7 +37,7 @@ namespace ViewMateProfessional
 			m_OnDoneDelegate = null;
 		}
 	}
-	internal sealed partial class IEvents_EventProvider : IDisposable
+	internal sealed partial class IEvents_EventProvider : IEvents_Event, IDisposable
 	{
 		private WeakReference m_wkConnectionPointContainer;
 		private System.Runtime.InteropServices.ComTypes.IConnectionPoint m_ConnectionPoint;
@@ -84,6 +84,11 @@ namespace ViewMateProfessional
 					Monitor.Exit(this);
 				}
 			}
+		}
+		event IEvents_OnDoneEventHandler IEvents_Event.OnDone
+		{
+			add { add_OnDone(value); }
+			remove { remove_OnDone(value); }
 		}
 		public void remove_OnDone(IEvents_OnDoneEventHandler a)
 		{
