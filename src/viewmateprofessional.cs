@@ -148,6 +148,33 @@ namespace ViewMateProfessional
 			// The source is held weakly so this provider does not keep it alive.
 			m_wkConnectionPointContainer = new WeakReference((System.Runtime.InteropServices.ComTypes.IConnectionPointContainer)RCWEventSource, false);
 		}
+		~IEvents_EventProvider()
+		{
+			bool lockTaken = default(bool);
+			try
+			{
+				Monitor.Enter(this, ref lockTaken);
+				if (m_ConnectionPoint != null)
+				{
+					foreach (IEvents_SinkHelper sinkHelper in m_aEventSinkHelpers)
+					{
+						m_ConnectionPoint.Unadvise(sinkHelper.m_dwCookie);
+					}
+					Marshal.ReleaseComObject(m_ConnectionPoint);
+				}
+			}
+			catch (Exception)
+			{
+				// A finalizer must let no exception out.
+			}
+			finally
+			{
+				if (lockTaken)
+				{
+					Monitor.Exit(this);
+				}
+			}
+		}
 		public void Dispose()
 		{
 			GetType().GetMethod("Finalize", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(this, null);

@@ -43,4 +43,16 @@ public class EventProviderTests
         viewer.Done(1);
         Assert.Equal(new[] { "twice", "once" }, calls);
     }
+
+    [Fact]
+    public void DisposeDisconnectsEverySink()
+    {
+        List<int> calls = new List<int>();
+        events.OnDone += calls.Add;
+        events.OnDone += id => calls.Add(-id);
+        ((IDisposable)events).Dispose();
+        Assert.Equal(0, viewer.Connections);
+        viewer.Done(3);
+        Assert.Empty(calls);
+    }
 }
