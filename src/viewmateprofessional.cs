@@ -48,12 +48,10 @@ namespace ViewMateProfessional
 		/// </summary>
 		private void Init()
 		{
-			System.Runtime.InteropServices.ComTypes.IConnectionPoint connectionPoint = null;
 			// Identifies the outgoing event interface whose connection point is looked up on the
 			// source.
-			Guid interface_id = new Guid(new byte[16] { 150, 227, 230, 126, 128, 136, 101, 69, 132, 53, 127, 37, 114, 52, 198, 166 });
-			((System.Runtime.InteropServices.ComTypes.IConnectionPointContainer)m_wkConnectionPointContainer.Target).FindConnectionPoint(ref interface_id, out connectionPoint);
-			m_ConnectionPoint = connectionPoint;
+			Guid interfaceId = typeof(IEvents).GUID;
+			((System.Runtime.InteropServices.ComTypes.IConnectionPointContainer)m_wkConnectionPointContainer.Target).FindConnectionPoint(ref interfaceId, out m_ConnectionPoint);
 			m_aEventSinkHelpers = new ArrayList();
 		}
 		public void add_OnDone(IEvents_OnDoneEventHandler a)
