@@ -23,12 +23,11 @@ namespace ViewMateProfessional
 		/// Each subscriber gets its own sink, so one callback forwards to one delegate; a sink
 		/// whose delegate is null ignores the notification.
 		/// </summary>
-		public void OnDone(int a)
+		public void OnDone(int ProcessID)
 		{
 			if (m_OnDoneDelegate != null)
 			{
-				m_OnDoneDelegate.Invoke(a);
-				return;
+				m_OnDoneDelegate.Invoke(ProcessID);
 			}
 		}
 		internal IEvents_SinkHelper()
@@ -54,7 +53,7 @@ namespace ViewMateProfessional
 			((System.Runtime.InteropServices.ComTypes.IConnectionPointContainer)m_wkConnectionPointContainer.Target).FindConnectionPoint(ref interfaceId, out m_ConnectionPoint);
 			m_aEventSinkHelpers = new ArrayList();
 		}
-		public void add_OnDone(IEvents_OnDoneEventHandler a)
+		public void add_OnDone(IEvents_OnDoneEventHandler handler)
 		{
 			IEvents_SinkHelper sinkHelper = null;
 			int cookie = default(int);
@@ -72,7 +71,7 @@ namespace ViewMateProfessional
 				// recorded; the cookie is kept because Unadvise needs it.
 				m_ConnectionPoint.Advise(sinkHelper, out cookie);
 				sinkHelper.m_dwCookie = cookie;
-				sinkHelper.m_OnDoneDelegate = a;
+				sinkHelper.m_OnDoneDelegate = handler;
 				m_aEventSinkHelpers.Add(sinkHelper);
 			}
 			finally
@@ -88,7 +87,7 @@ namespace ViewMateProfessional
 			add { add_OnDone(value); }
 			remove { remove_OnDone(value); }
 		}
-		public void remove_OnDone(IEvents_OnDoneEventHandler a)
+		public void remove_OnDone(IEvents_OnDoneEventHandler handler)
 		{
 			int count = default(int);
 			int index = default(int);
@@ -110,7 +109,7 @@ namespace ViewMateProfessional
 						sinkHelper = (IEvents_SinkHelper)m_aEventSinkHelpers[index];
 						// Only the first sink whose delegate equals the handler is removed, so a
 						// handler added twice needs two removals.
-						if (sinkHelper.m_OnDoneDelegate != null && ((Delegate)sinkHelper.m_OnDoneDelegate).Equals(a))
+						if (sinkHelper.m_OnDoneDelegate != null && sinkHelper.m_OnDoneDelegate.Equals(handler))
 						{
 							break;
 						}
