@@ -56,7 +56,6 @@ namespace ViewMateProfessional
 		public void add_OnDone(IEvents_OnDoneEventHandler handler)
 		{
 			IEvents_SinkHelper sinkHelper = null;
-			int cookie = default(int);
 			bool lockTaken = default(bool);
 			try
 			{
@@ -66,10 +65,9 @@ namespace ViewMateProfessional
 					Init();
 				}
 				sinkHelper = new IEvents_SinkHelper();
-				cookie = 0;
 				// Advise comes before the sink is listed, so a failing Advise leaves nothing
 				// recorded; the cookie is kept because Unadvise needs it.
-				m_ConnectionPoint.Advise(sinkHelper, out cookie);
+				m_ConnectionPoint.Advise(sinkHelper, out int cookie);
 				sinkHelper.m_dwCookie = cookie;
 				sinkHelper.m_OnDoneDelegate = handler;
 				m_aEventSinkHelpers.Add(sinkHelper);
